@@ -126,6 +126,12 @@ namespace Tests
             saveSession();
             Plugin.initSession();
             Assert.Empty(Dialogs.run(() => new CuiUploadScene().Execute(null), cancel));
+            // A name the export can't write.
+            Assert.Equal(new[] { "Can't export to STL" }, Dialogs.run(() => new CuiUploadScene().Execute(null), form =>
+            {
+                form.type("fileNameTextBox", "missing/part");
+                form.click("uploadButton");
+            }));
             Assert.False(Directory.Exists(uploads));
 
             // The service stopped before the upload.
