@@ -21,7 +21,6 @@ namespace Tests
     public abstract class Setup
     {
         private static CloudServer cloud;
-        protected static string cloudUrl;
         protected readonly string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
         protected readonly string uploads;
         protected readonly Scene scene;
@@ -33,7 +32,7 @@ namespace Tests
             {
                 cloud.stop();
             }
-            cloudUrl = "http://localhost:" + freePort() + "/";
+            string cloudUrl = "http://localhost:" + freePort() + "/";
             cloud = new CloudServer(cloudUrl, uploads);
             Environment.SetEnvironmentVariable("SOLMEREL_CLOUD_URL", cloudUrl);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(root, "config"));
@@ -42,7 +41,15 @@ namespace Tests
             _telvaBex.Plugin.initSession();
         }
 
-        protected static int freePort()
+        /// <summary>
+        /// Points the plug-in at a loopback port where nothing listens.
+        /// </summary>
+        protected static void stopService()
+        {
+            Environment.SetEnvironmentVariable("SOLMEREL_CLOUD_URL", "http://localhost:" + freePort() + "/");
+        }
+
+        private static int freePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -87,7 +87,7 @@ namespace Tests
                 form => { form.type("fileNameTextBox", "a*b"); form.click("uploadButton"); },
                 form =>
                 {
-                    Environment.SetEnvironmentVariable("SOLMEREL_CLOUD_URL", "http://localhost:" + freePort() + "/");
+                    stopService();
                     form.control<RadioButton>("projectFileRadioButton").Checked = true;
                 });
 

@@ -81,7 +81,7 @@ namespace Tests
                 login("demo@example.com", "wrong"),
                 form =>
                 {
-                    Environment.SetEnvironmentVariable("SOLMEREL_CLOUD_URL", "http://localhost:" + freePort() + "/");
+                    stopService();
                     login("demo@example.com", "demo")(form);
                 },
                 cancel);
@@ -137,7 +137,7 @@ namespace Tests
             // The service stopped before the upload.
             var messages = Dialogs.run(() => new CuiUploadScene().Execute(null), form =>
             {
-                Environment.SetEnvironmentVariable("SOLMEREL_CLOUD_URL", "http://localhost:" + freePort() + "/");
+                stopService();
                 form.click("uploadButton");
             });
             Assert.StartsWith("Can't connect to server.", messages.Single());

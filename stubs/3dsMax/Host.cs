@@ -16,7 +16,7 @@ namespace Autodesk.Max
         /// <summary>
         /// Calls the static method of that name of each class of the plug-in that has one.
         /// </summary>
-        public static void callEntryPoint(Assembly plugin, string name)
+        private static void callEntryPoint(Assembly plugin, string name)
         {
             foreach (Type type in plugin.GetTypes())
             {

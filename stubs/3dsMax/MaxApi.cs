@@ -1,6 +1,5 @@
 // Stand-in for 3ds Max, the host program: the parts of its .NET API that the plug-in calls, and
 // no more. Scene.cs implements them over a plain text scene; Host.cs is the host's window.
-using System.Collections.Generic;
 
 namespace Autodesk.Max
 {
