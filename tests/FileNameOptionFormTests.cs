@@ -131,6 +131,42 @@ namespace Tests
         }
 
         [Fact]
+        public void valuesOutsideTheSliderOrNoNumberKeepTheDialogOpen()
+        {
+            ExportOptions options = full();
+            var messages = show(options, STL_OPTION_MOD.FULL_OPTIONS,
+                form =>
+                {
+                    TrackBar slider = form.control<TrackBar>("toleranceTrackBar");
+                    typeKey(form, "toleranceTextBox", '5', "5");
+                    select(form, "ConversionToleranceComboBox", 1);
+                    Assert.Equal(slider.Maximum, slider.Value);
+                    slider.Value = slider.Minimum;
+                    select(form, "ConversionToleranceComboBox", 0);
+                    Assert.Equal(slider.Minimum, slider.Value);
+                    typeKey(form, "toleranceTextBox", '\b', "");
+                    select(form, "ConversionToleranceComboBox", 1);
+                    form.click("uploadButton");
+                },
+                form =>
+                {
+                    select(form, "qualityComboBox", 0);
+                    typeKey(form, "planeAngleTextBox", '.', ".");
+                    form.click("uploadButton");
+                },
+                form =>
+                {
+                    typeKey(form, "planeAngleTextBox", '9', "9");
+                    form.click("uploadButton");
+                });
+
+            Assert.Equal(new[] { "Error. Tolerance and angle must be numbers", "Error. Tolerance and angle must be numbers" }, messages);
+            Assert.Equal(DialogResult.OK, result);
+            Assert.Equal(2, options.tolerance, 2);
+            Assert.Equal(9, options.surfacePlaneAngle);
+        }
+
+        [Fact]
         public void presetsSetToleranceAndAngleAndTypingSwitchesToCustom()
         {
             show(full(), STL_OPTION_MOD.FULL_OPTIONS, form =>

@@ -126,10 +126,10 @@ namespace Tests
             saveSession();
             Plugin.initSession();
             Assert.Empty(Dialogs.run(() => new CuiUploadScene().Execute(null), cancel));
-            // A name the export can't write.
+            // A name the export can't write: too long for the file system.
             Assert.Equal(new[] { "Can't export to STL" }, Dialogs.run(() => new CuiUploadScene().Execute(null), form =>
             {
-                form.type("fileNameTextBox", "missing/part");
+                form.type("fileNameTextBox", new string('a', 300));
                 form.click("uploadButton");
             }));
             Assert.False(Directory.Exists(uploads));

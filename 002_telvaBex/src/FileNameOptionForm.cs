@@ -206,10 +206,16 @@ namespace _telvaBex
             toleranceTrackBar.Minimum = (int)(this.options.min_tolerance / 25.4 * (double)trackBarToleranceRound);
             toleranceTrackBar.Maximum = (int)(this.options.max_tolerance / 25.4 * (double)trackBarToleranceRound);
 
-            double tolerance = double.Parse(this.toleranceTextBox.Text, CultureInfo.InvariantCulture);
+            double tolerance;
+            // A cleared or lone-dot box has nothing to convert; uploadButton_Click asks for a number.
+            if (!double.TryParse(this.toleranceTextBox.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tolerance))
+            {
+                return;
+            }
             tolerance = tolerance /25.4;
             tolerance = Math.Round(tolerance, 5);
-            toleranceTrackBar.Value = (int)(tolerance * (double)trackBarToleranceRound);
+            // A typed value may lie outside the slider range; the slider stops at its end.
+            toleranceTrackBar.Value = Math.Max(toleranceTrackBar.Minimum, Math.Min(toleranceTrackBar.Maximum, (int)(tolerance * (double)trackBarToleranceRound)));
 
             //show on UI
             toleranceTextBox.Text = tolerance.ToString("G").Replace(',', '.');
@@ -222,12 +228,16 @@ namespace _telvaBex
 
             double tolerance;
 
-            tolerance = double.Parse(this.toleranceTextBox.Text, CultureInfo.InvariantCulture);
+            if (!double.TryParse(this.toleranceTextBox.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tolerance))
+            {
+                return;
+            }
             // Dividing by 0.03937 (inches per mm) is close to multiplying by 25.4. For example,
             // 0.03937 in gives 1 mm, which is slider 10000.
             tolerance = tolerance / 0.03937;
             tolerance = Math.Round(tolerance, 5);
-            toleranceTrackBar.Value = (int)(tolerance * (double)trackBarToleranceRound);
+            // The inch slider's minimum, 0.0003 in, gives 0.00762 mm, below this slider's minimum.
+            toleranceTrackBar.Value = Math.Max(toleranceTrackBar.Minimum, Math.Min(toleranceTrackBar.Maximum, (int)(tolerance * (double)trackBarToleranceRound)));
 
             //show on UI
             toleranceTextBox.Text = tolerance.ToString("G").Replace(',', '.');
@@ -235,9 +245,9 @@ namespace _telvaBex
 
         private bool IsValidFilename(string testName)
         {
-            // This rejects characters from GetInvalidPathChars and '*'. Every other character
+            // This rejects characters from GetInvalidFileNameChars and '*'. Every other character
             // passes.
-            System.Text.RegularExpressions.Regex containsABadCharacter = new System.Text.RegularExpressions.Regex("[" + System.Text.RegularExpressions.Regex.Escape(new string(System.IO.Path.GetInvalidPathChars())) + "*]");
+            System.Text.RegularExpressions.Regex containsABadCharacter = new System.Text.RegularExpressions.Regex("[" + System.Text.RegularExpressions.Regex.Escape(new string(System.IO.Path.GetInvalidFileNameChars())) + "*]");
             if (containsABadCharacter.IsMatch(testName))
             {
                 return false;
@@ -261,10 +271,15 @@ namespace _telvaBex
             }
 
 
-            double tolerance = double.Parse(this.toleranceTextBox.Text, CultureInfo.InvariantCulture);
+            double tolerance;
+            if (!double.TryParse(this.toleranceTextBox.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tolerance))
+            {
+                MessageBox.Show("Error. Tolerance and angle must be numbers", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
             
-            //put tolerance in mm 
-            if (ConversionToleranceComboBox.SelectedIndex == 1) //currently inch -> convert
+            //put tolerance in mm; in QUALITY_ONLY the combo holds quality names, not units
+            if (options_mod != STL_OPTION_MOD.QUALITY_ONLY && ConversionToleranceComboBox.SelectedIndex == 1) //currently inch -> convert
             {
                 tolerance *= 25.4;
             }
@@ -281,7 +296,12 @@ namespace _telvaBex
                 }
             }
 
-            double surfacePlaneAngle = double.Parse(planeAngleTextBox.Text, CultureInfo.InvariantCulture);
+            double surfacePlaneAngle;
+            if (!double.TryParse(planeAngleTextBox.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out surfacePlaneAngle))
+            {
+                MessageBox.Show("Error. Tolerance and angle must be numbers", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
             // The angle is clamped only in FULL_OPTIONS, the one mode that sets its bounds here.
             if (options_mod == STL_OPTION_MOD.FULL_OPTIONS)
             {
@@ -462,8 +482,11 @@ namespace _telvaBex
             }
             bool updateSclider = true;
             double tolMultiplier = 1;
-            double tolerance = double.Parse(toleranceTextBox.Text, CultureInfo.InvariantCulture);
-            double surfacePlaneAngle = double.Parse(this.planeAngleTextBox.Text, CultureInfo.InvariantCulture);
+            double tolerance;
+            double surfacePlaneAngle;
+            // The presets overwrite both values and Custom moves nothing, so a cleared box is fine.
+            double.TryParse(toleranceTextBox.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tolerance);
+            double.TryParse(this.planeAngleTextBox.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out surfacePlaneAngle);
 
             if (ConversionToleranceComboBox.SelectedIndex == 1)
             {
