@@ -22,7 +22,7 @@ start)
     sleep 1
     echo "3ds Max root folder: $root; uploads: stubs/cloud/uploads"
     xvfb=; [ -n "$DISPLAY" ] || xvfb="xvfb-run -a"
-    $xvfb mono stubs/3dsMax/bin/Debug/3dsMax.exe "$root" stubs/3dsMax/sample.txt 001_solmeRelAutodesk3DSMAXPlugin/bin/Debug/solmeRelAutodesk3DSMAXPlugin.dll
+    $xvfb mono stubs/3dsMax/bin/Debug/3dsMax.exe "$root" stubs/3dsMax/sample.txt solmeRelAutodesk3DSMAXPlugin/bin/Debug/solmeRelAutodesk3DSMAXPlugin.dll
     ;;
 *)
     sed -n 2,4p "$0"
