@@ -157,15 +157,15 @@ namespace _telvaBex
             // full-option bounds the tolerance slider spans 100..20066 and the angle slider
             // 100..90000. Minimum and Maximum are set before Value because a Value outside the
             // range throws.
-            toleranceTrackBar.Minimum = (int)(this.options.min_tolerance * (double)trackBarToleranceRound);
-            toleranceTrackBar.Maximum = (int)(this.options.max_tolerance * (double)trackBarToleranceRound);
-            planeAngleTrackBar.Minimum = (int)(this.options.min_surfacePlaneAngle * (double)trackBarPlaneAngleRound);
-            planeAngleTrackBar.Maximum = (int)(this.options.max_surfacePlaneAngle * (double)trackBarPlaneAngleRound);
+            toleranceTrackBar.Minimum = (int)(this.options.min_tolerance * trackBarToleranceRound);
+            toleranceTrackBar.Maximum = (int)(this.options.max_tolerance * trackBarToleranceRound);
+            planeAngleTrackBar.Minimum = (int)(this.options.min_surfacePlaneAngle * trackBarPlaneAngleRound);
+            planeAngleTrackBar.Maximum = (int)(this.options.max_surfacePlaneAngle * trackBarPlaneAngleRound);
             // The int cast truncates. A change of Value raises ValueChanged, which rewrites the
             // text box from the slider. For example, 0.12345 becomes 1234 and the box then shows
             // 0.1234.
-            toleranceTrackBar.Value = (int)(this.options.tolerance * (double)trackBarToleranceRound);
-            planeAngleTrackBar.Value = (int)(this.options.surfacePlaneAngle * (double)trackBarPlaneAngleRound);
+            toleranceTrackBar.Value = (int)(this.options.tolerance * trackBarToleranceRound);
+            planeAngleTrackBar.Value = (int)(this.options.surfacePlaneAngle * trackBarPlaneAngleRound);
 
             //set tolerance units
             if (this.options.exportUnitsText == "")
@@ -203,8 +203,8 @@ namespace _telvaBex
 
             // Bounds are stored in millimetres and rescaled here. 0.01 mm gives 0.0003937 in,
             // which is slider 3. 2.0066 mm gives 0.079 in, which puts the slider near 790.
-            toleranceTrackBar.Minimum = (int)(this.options.min_tolerance / 25.4 * (double)trackBarToleranceRound);
-            toleranceTrackBar.Maximum = (int)(this.options.max_tolerance / 25.4 * (double)trackBarToleranceRound);
+            toleranceTrackBar.Minimum = (int)(this.options.min_tolerance / 25.4 * trackBarToleranceRound);
+            toleranceTrackBar.Maximum = (int)(this.options.max_tolerance / 25.4 * trackBarToleranceRound);
 
             double tolerance;
             // A cleared or lone-dot box has nothing to convert; uploadButton_Click asks for a number.
@@ -215,7 +215,7 @@ namespace _telvaBex
             tolerance = tolerance /25.4;
             tolerance = Math.Round(tolerance, 5);
             // A typed value may lie outside the slider range; the slider stops at its end.
-            toleranceTrackBar.Value = Math.Max(toleranceTrackBar.Minimum, Math.Min(toleranceTrackBar.Maximum, (int)(tolerance * (double)trackBarToleranceRound)));
+            toleranceTrackBar.Value = Math.Max(toleranceTrackBar.Minimum, Math.Min(toleranceTrackBar.Maximum, (int)(tolerance * trackBarToleranceRound)));
 
             //show on UI
             toleranceTextBox.Text = tolerance.ToString("G").Replace(',', '.');
@@ -223,8 +223,8 @@ namespace _telvaBex
 
         private void convertToleranceUnitsToMillimiters()
         {
-            toleranceTrackBar.Minimum = (int)(this.options.min_tolerance * (double)trackBarToleranceRound);
-            toleranceTrackBar.Maximum = (int)(this.options.max_tolerance * (double)trackBarToleranceRound);
+            toleranceTrackBar.Minimum = (int)(this.options.min_tolerance * trackBarToleranceRound);
+            toleranceTrackBar.Maximum = (int)(this.options.max_tolerance * trackBarToleranceRound);
 
             double tolerance;
 
@@ -237,7 +237,7 @@ namespace _telvaBex
             tolerance = tolerance / 0.03937;
             tolerance = Math.Round(tolerance, 5);
             // The inch slider's minimum, 0.0003 in, gives 0.00762 mm, below this slider's minimum.
-            toleranceTrackBar.Value = Math.Max(toleranceTrackBar.Minimum, Math.Min(toleranceTrackBar.Maximum, (int)(tolerance * (double)trackBarToleranceRound)));
+            toleranceTrackBar.Value = Math.Max(toleranceTrackBar.Minimum, Math.Min(toleranceTrackBar.Maximum, (int)(tolerance * trackBarToleranceRound)));
 
             //show on UI
             toleranceTextBox.Text = tolerance.ToString("G").Replace(',', '.');
@@ -251,7 +251,7 @@ namespace _telvaBex
             if (containsABadCharacter.IsMatch(testName))
             {
                 return false;
-            };
+            }
 
             return true;
         }
@@ -380,7 +380,7 @@ namespace _telvaBex
         private void projectComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Only the text before the first space is used, so names may contain spaces.
-            project_id = projectComboBox.Text.Split(' ')[0].ToString();
+            project_id = projectComboBox.Text.Split(' ')[0];
         }
 
         private void toleranceTextBox_KeyPress(object sender, KeyPressEventArgs e)
@@ -435,7 +435,7 @@ namespace _telvaBex
         private void toleranceTrackBar_ValueChanged(object sender, EventArgs e)
         {
             // This reverses the slider scaling. For example, 790 becomes 0.079.
-            double value = (double)this.toleranceTrackBar.Value / (double)(trackBarToleranceRound);
+            double value = (double)this.toleranceTrackBar.Value / trackBarToleranceRound;
             value = Math.Round(value, 5);
             toleranceTextBox.Text = value.ToString("G").Replace(',', '.');
         }
@@ -443,7 +443,7 @@ namespace _telvaBex
         private void planeAngleTrackBar_ValueChanged(object sender, EventArgs e)
         {
             // This reverses the slider scaling. For example, 8000 becomes 8 degrees.
-            double value = ((double)this.planeAngleTrackBar.Value) / (double)trackBarPlaneAngleRound;
+            double value = (double)this.planeAngleTrackBar.Value / trackBarPlaneAngleRound;
             value = Math.Round(value, 4);
             planeAngleTextBox.Text = value.ToString("G").Replace(',', '.');
         }
@@ -519,8 +519,8 @@ namespace _telvaBex
             {
                 // Moving the sliders raises ValueChanged, which writes the preset values into both
                 // text boxes.
-                toleranceTrackBar.Value = (int)(tolerance * (double)trackBarToleranceRound);
-                planeAngleTrackBar.Value = (int)(surfacePlaneAngle * (double)trackBarPlaneAngleRound);
+                toleranceTrackBar.Value = (int)(tolerance * trackBarToleranceRound);
+                planeAngleTrackBar.Value = (int)(surfacePlaneAngle * trackBarPlaneAngleRound);
             }
         }
 
