@@ -12,9 +12,9 @@ namespace _solmeRelAutodesk3DSMAXPlugin
     {     
             public static void AssemblyMain()
             {
-                string strGetDir = Autodesk.Max.GlobalInterface.Instance.COREInterface13.GetDir(19);
+                string maxRootDir = Autodesk.Max.GlobalInterface.Instance.COREInterface13.GetDir(19);
                 string from = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "solmeRel.xaml");
-                string to = Path.Combine(strGetDir, "Ribbon\\Extensions\\solmeRel.xaml");
+                string to = Path.Combine(maxRootDir, "Ribbon\\Extensions\\solmeRel.xaml");
                 // An existing ribbon file is never overwritten, so a changed copy beside the
                 // assembly is not picked up once one is in place.
                 if (!File.Exists(to))

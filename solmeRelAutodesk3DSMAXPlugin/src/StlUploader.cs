@@ -38,11 +38,11 @@ public class StlUploader
          IInterface13 core = GlobalInterface.Instance.COREInterface13;
          SelectAllNodes();
          // Only the text before the first dot is kept, so "a.b.max" gives "a".
-         string indexFileName = core.CurFileName.Split(new char[] { '.' })[0];
+         string sceneName = core.CurFileName.Split(new char[] { '.' })[0];
 
 
          _telvaBex.ExportOptions exp = new _telvaBex.ExportOptions();
-         exp.fileName = indexFileName;
+         exp.fileName = sceneName;
          // When this returns false, nothing is exported or uploaded.
          if (_telvaBex.Plugin.initStlExportOptions(ref exp, 6))
          {
